@@ -174,7 +174,7 @@ namespace CloudCore.Impl
 					this.Logout(sessionDataBase, (string)null);
 				// A non-normal error code turns the cancel into an exception, so Cancel is set
 				// only on a clean cancel.
-				if (sessionDataBase.ErrCode != CloudErrCode.NORMAL)
+				if (sessionDataBase.ErrCode != CloudException.CloudErrorCode.CLOUD_NONE)
 					throw new CloudException(sessionDataBase.ErrCode, "");
 				sessionDataBase.Cancel = true;
 			}

@@ -255,6 +255,21 @@ namespace CloudCore.Util
             return urlPraras;
         }
 
+        /// <summary>
+        /// With CLOUD_SERVER set to "http://127.0.0.1:PORT", "https://host/path" becomes
+        /// "http://127.0.0.1:PORT/host/path"; unset or empty, the URL is returned unchanged.
+        /// </summary>
+        public static string GetCloudServerUrl(string urlV)
+        {
+            string server = Environment.GetEnvironmentVariable("CLOUD_SERVER");
+            int index = urlV == null ? -1 : urlV.IndexOf("://");
+            if (string.IsNullOrEmpty(server) || index < 0)
+            {
+                return urlV;
+            }
+            return server.TrimEnd('/') + "/" + urlV.Substring(index + 3);
+        }
+
         #region private function
         private string GetAddUrlParametersResult()
         {

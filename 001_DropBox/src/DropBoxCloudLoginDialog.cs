@@ -110,7 +110,7 @@ namespace DropBox
             } catch (CloudCore.CloudException ex) {
                 // Other cloud error codes leave _sessionDb as it was, so polling goes on rather
                 // than failing the dialog.
-                if (ex.GetCloudErrorCode() == CloudCore.CloudException.CloudErrorCode.ACCESS_DENIED) {
+                if (ex.GetCloudErrorCode() == CloudCore.CloudException.CloudErrorCode.CLOUD_ACCESS_FORBIDEN) {
                     Console.WriteLine("[Cloud Core Error:]" + ex.Message);
                     _sessionDb = new CloudSessionDataBase();
                     _sessionDb.Result = false;

@@ -1,5 +1,6 @@
 using CloudCore;
 using CloudCore.Impl;
+using CloudCore.SessionDB;
 
 namespace FaceBook
 {

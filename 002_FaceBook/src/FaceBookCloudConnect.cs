@@ -1,6 +1,5 @@
 using System;
 using CloudCore;
-using CloudCore.Util.Json;
 using CloudCore.Impl;
 using CloudCore.SessionDB;
 using CloudCore.Util;

@@ -326,8 +326,8 @@ namespace FaceBook
             cud.AddParameter("name", itemNameV);
             cud.AddParameter("message", itemDesV);
             string privacyValue = privacyInfoV == null ? "SELF" 
-                : privacyInfoV.Privacy == CloudItemPrivacyType.Custom ? "CUSTOM" :  privacyInfoV.IdString;
-            if (privacyInfoV != null && privacyInfoV.Privacy == CloudItemPrivacyType.Custom)
+                : privacyInfoV.Privacy == CloudItemPrivacyType.CUSTOM ? "CUSTOM" :  privacyInfoV.IdString;
+            if (privacyInfoV != null && privacyInfoV.Privacy == CloudItemPrivacyType.CUSTOM)
                 cud.AddParameter("privacy", "{\"value\":\"" + privacyValue + "\"" + this.GetFriendListStr(friendInfoListV)+ "}");
             else
                 cud.AddParameter("privacy", "{\"value\":\"" + privacyValue + "\"}");

@@ -71,7 +71,7 @@ namespace SkyDrive
         /// <returns>返回判断结果</returns>
         public override CloudCore.Data.SupportSameFileName IsSupportSameFileName()
         {
-            return SupportSameFileName.Upload;
+            return SupportSameFileName.SUPPORT_SAME_FILE_NAME_UPLOAD;
         }
 
         /// <summary>
@@ -223,7 +223,7 @@ namespace SkyDrive
             {
                 foreach (CloudItemInfo cii in ciiarrV)
                 {
-                    cii.EditType = CloudEditType.None;
+                    cii.EditType = 0;
                 }
             }
             return ciiarrV;

@@ -66,12 +66,12 @@ namespace SkyDrive
         public CloudUrlData GetExchangeTokenUrl(CloudSessionDataBase sessionDbV)
         {
             CloudUrlData curdT = new CloudUrlData();
-            curdT.AddParameter("Content-Type", "application/x-www-form-urlencoded", CloudUrlParameter.ParameterType.HEADER);
-            curdT.AddParameter("client_id", SkyDriveCloudConnect.GetAppID(), CloudUrlParameter.ParameterType.BODY);
-            curdT.AddParameter("redirect_uri", _redirectUrl, CloudUrlParameter.ParameterType.BODY);
-            curdT.AddParameter("client_secret", SkyDriveCloudConnect.GetAppSecret(), CloudUrlParameter.ParameterType.BODY);
-            curdT.AddParameter("code", sessionDbV.RefreshToken, CloudUrlParameter.ParameterType.BODY);
-            curdT.AddParameter("grant_type", "authorization_code", CloudUrlParameter.ParameterType.BODY);
+            curdT.AddParameter("Content-Type", "application/x-www-form-urlencoded", CloudUrlParameter.ParameterType.HTTPHEAD);
+            curdT.AddParameter("client_id", SkyDriveCloudConnect.GetAppID(), CloudUrlParameter.ParameterType.REQUESTBODY);
+            curdT.AddParameter("redirect_uri", _redirectUrl, CloudUrlParameter.ParameterType.REQUESTBODY);
+            curdT.AddParameter("client_secret", SkyDriveCloudConnect.GetAppSecret(), CloudUrlParameter.ParameterType.REQUESTBODY);
+            curdT.AddParameter("code", sessionDbV.RefreshToken, CloudUrlParameter.ParameterType.REQUESTBODY);
+            curdT.AddParameter("grant_type", "authorization_code", CloudUrlParameter.ParameterType.REQUESTBODY);
             curdT.RequestUrl = _refreshUrl;
             curdT.RequestMethod = CloudUrlData.Method.POST;
             return curdT;
@@ -84,12 +84,12 @@ namespace SkyDrive
         public CloudUrlData GetRefreshSessionDbUrl(CloudSessionDataBase sessionDbV)
         {
             CloudUrlData curdT = new CloudUrlData();
-            curdT.AddParameter("Content-Type", "application/x-www-form-urlencoded", CloudUrlParameter.ParameterType.HEADER);
-            curdT.AddParameter("client_id", SkyDriveCloudConnect.GetAppID(), CloudUrlParameter.ParameterType.BODY);
-            curdT.AddParameter("redirect_uri", _redirectUrl, CloudUrlParameter.ParameterType.BODY);
-            curdT.AddParameter("client_secret", SkyDriveCloudConnect.GetAppSecret(), CloudUrlParameter.ParameterType.BODY);
-            curdT.AddParameter("refresh_token", sessionDbV.RefreshToken, CloudUrlParameter.ParameterType.BODY);
-            curdT.AddParameter("grant_type", "refresh_token", CloudUrlParameter.ParameterType.BODY);
+            curdT.AddParameter("Content-Type", "application/x-www-form-urlencoded", CloudUrlParameter.ParameterType.HTTPHEAD);
+            curdT.AddParameter("client_id", SkyDriveCloudConnect.GetAppID(), CloudUrlParameter.ParameterType.REQUESTBODY);
+            curdT.AddParameter("redirect_uri", _redirectUrl, CloudUrlParameter.ParameterType.REQUESTBODY);
+            curdT.AddParameter("client_secret", SkyDriveCloudConnect.GetAppSecret(), CloudUrlParameter.ParameterType.REQUESTBODY);
+            curdT.AddParameter("refresh_token", sessionDbV.RefreshToken, CloudUrlParameter.ParameterType.REQUESTBODY);
+            curdT.AddParameter("grant_type", "refresh_token", CloudUrlParameter.ParameterType.REQUESTBODY);
             curdT.RequestUrl = _refreshUrl;
             curdT.RequestMethod = CloudUrlData.Method.POST;
             return curdT;
@@ -166,8 +166,8 @@ namespace SkyDrive
         public CloudUrlData GetCreateItemUrlData(CloudSessionDataBase sessionDbV, string parentItemIdV, string itemNameV, string itemDesV)
         {
             CloudUrlData curdT = new CloudUrlData();
-            curdT.AddParameter("Authorization", "Bearer " + sessionDbV.Token, CloudUrlParameter.ParameterType.HEADER);
-            curdT.AddParameter("Content-Type", "application/json", CloudUrlParameter.ParameterType.HEADER);
+            curdT.AddParameter("Authorization", "Bearer " + sessionDbV.Token, CloudUrlParameter.ParameterType.HTTPHEAD);
+            curdT.AddParameter("Content-Type", "application/json", CloudUrlParameter.ParameterType.HTTPHEAD);
             curdT.RequestUrl = _apiUrl + parentItemIdV;
             curdT.RequestData = GetRequestData(itemNameV, itemDesV);
             curdT.RequestMethod = CloudUrlData.Method.POST;
@@ -177,8 +177,8 @@ namespace SkyDrive
         public CloudUrlData GetCreateRootItemUrlData(CloudSessionDataBase sessionDbV, string itemNameV, string itemDesV)
         {
             CloudUrlData curdT = new CloudUrlData();
-            curdT.AddParameter("Authorization", "Bearer " + sessionDbV.Token, CloudUrlParameter.ParameterType.HEADER);
-            curdT.AddParameter("Content-Type", "application/json", CloudUrlParameter.ParameterType.HEADER);
+            curdT.AddParameter("Authorization", "Bearer " + sessionDbV.Token, CloudUrlParameter.ParameterType.HTTPHEAD);
+            curdT.AddParameter("Content-Type", "application/json", CloudUrlParameter.ParameterType.HTTPHEAD);
             curdT.RequestUrl = _apiUrl + "me/skydrive";
             curdT.RequestData = GetRequestData(itemNameV, itemDesV);
             curdT.RequestMethod = CloudUrlData.Method.POST;
@@ -215,8 +215,8 @@ namespace SkyDrive
         public CloudUrlData GetUpdateItemUrlData(CloudSessionDataBase sessionDbV, string itemIdV,string itemNameV, string itemDesV)
         {
             CloudUrlData curdT = new CloudUrlData();
-            curdT.AddParameter("Authorization", "Bearer " + sessionDbV.Token, CloudUrlParameter.ParameterType.HEADER);
-            curdT.AddParameter("Content-Type", "application/json", CloudUrlParameter.ParameterType.HEADER);
+            curdT.AddParameter("Authorization", "Bearer " + sessionDbV.Token, CloudUrlParameter.ParameterType.HTTPHEAD);
+            curdT.AddParameter("Content-Type", "application/json", CloudUrlParameter.ParameterType.HTTPHEAD);
             curdT.RequestUrl = _apiUrl + itemIdV;
             curdT.RequestData = GetRequestData(itemNameV, itemDesV);
             curdT.RequestMethod = CloudUrlData.Method.PUT;

@@ -41,7 +41,9 @@ namespace CloudCore
             CLOUD_DLL_LOADERROR,
             CLOUD_DLL_FILENOTFOUND,
             CLOUD_DLL_INTERFACE_ERROR,
-            CLOUD_UNKNOW
+            CLOUD_UNKNOW,
+            ConnectionInvalidRedirect,
+            Update_Rename_Failed
         }
 
         private CloudErrorCode _cloudErrorCode=CloudErrorCode.CLOUD_UNKNOW;

@@ -1,5 +1,4 @@
 using CloudCore.Data;
-using CloudCore.Util.Json;
 using System;
 using System.Runtime.Serialization.Json;
 using System.Web.Script.Serialization;
@@ -227,15 +226,15 @@ namespace FaceBook.Data
             ciiV.Count = 0;
             ciiV.CreatedTime = GetStandardDateTimeStr(aiV.created_time);
             ciiV.UpdatedTime = GetStandardDateTimeStr(aiV.updated_time);
-            // GetHashCode on an enum returns its underlying value, so these are flag bits. They
+            // These are flag bits of CloudItemInfo. They
             // are OR-ed onto whatever the constructor set.
-            ciiV.EditType |= CloudItemInfo.ITEM_EDIT_TYPE_CONST.ITEM_EDIT_UPLOAD.GetHashCode()
-                | CloudItemInfo.ITEM_EDIT_TYPE_CONST.ITEM_EDIT_RENAME.GetHashCode();
+            ciiV.EditType |= CloudItemInfo.IS_CAN_UPLOAD
+                | CloudItemInfo.IS_CAN_UPDATE;
 
             // The create-folder bit is added only when can_upload parses as true. Non-empty text
             // other than true or false throws FormatException.
             ciiV.EditType = (!String.IsNullOrEmpty(aiV.can_upload) && Boolean.Parse(aiV.can_upload)) ? 
-                ciiV.EditType | CloudItemInfo.ITEM_EDIT_TYPE_CONST.ITEM_EDIT_CREATENEWFOLDER.GetHashCode() : ciiV.EditType;
+                ciiV.EditType | CloudItemInfo.IS_CAN_CREATEFOLDER : ciiV.EditType;
 
             ciiV.IsFolder = true;
             ciiV.Link = aiV.link;
@@ -275,12 +274,12 @@ namespace FaceBook.Data
 
             ciiV.ParentId = piV.name;
             ciiV.Size = 0;
-            ciiV.Type = CloudItemInfo.CloudItemType.UNKNOWN;
+            ciiV.Type = CloudItemInfo.CloudItemType.NONE;
             ciiV.Count = 0;
             ciiV.CreatedTime = GetStandardDateTimeStr(piV.created_time);
             ciiV.UpdatedTime = GetStandardDateTimeStr(piV.updated_time);
-            ciiV.EditType |= CloudItemInfo.ITEM_EDIT_TYPE_CONST.ITEM_EDIT_UPLOAD.GetHashCode()
-                | CloudItemInfo.ITEM_EDIT_TYPE_CONST.ITEM_EDIT_RENAME.GetHashCode();
+            ciiV.EditType |= CloudItemInfo.IS_CAN_UPLOAD
+                | CloudItemInfo.IS_CAN_UPDATE;
             ciiV.IsFolder = false;
             ciiV.Source = piV.source;
             ciiV.Link = piV.link;
@@ -319,12 +318,12 @@ namespace FaceBook.Data
             ciiV.Description = viV.description;
             ciiV.ParentId = "";
             ciiV.Size = 0;
-            ciiV.Type = CloudItemInfo.CloudItemType.UNKNOWN;
+            ciiV.Type = CloudItemInfo.CloudItemType.NONE;
             ciiV.Count = 0;
             ciiV.CreatedTime = GetStandardDateTimeStr(viV.created_time);
             ciiV.UpdatedTime = GetStandardDateTimeStr(viV.updated_time);
-            ciiV.EditType |= CloudItemInfo.ITEM_EDIT_TYPE_CONST.ITEM_EDIT_UPLOAD.GetHashCode()
-                | CloudItemInfo.ITEM_EDIT_TYPE_CONST.ITEM_EDIT_RENAME.GetHashCode();
+            ciiV.EditType |= CloudItemInfo.IS_CAN_UPLOAD
+                | CloudItemInfo.IS_CAN_UPDATE;
             ciiV.IsFolder = false;
             // Link holds the embed HTML, not a URL.
             ciiV.Link = viV.embed_html;
@@ -417,25 +416,25 @@ namespace FaceBook.Data
                 _privacyCollInfo[0] = new CloudPrivacyInfo();
                 _privacyCollInfo[0].IdString = "EVERYONE";
                 _privacyCollInfo[0].IdValue = "EVERYONE";
-                _privacyCollInfo[0].Privacy = CloudItemPrivacyType.ALL;
+                _privacyCollInfo[0].Privacy = CloudItemPrivacyType.EVERYONE;
                 _privacyCollInfo[0].IsSomeFriends = false;
 
                 _privacyCollInfo[1] = new CloudPrivacyInfo();
                 _privacyCollInfo[1].IdString = "ALL_FRIENDS";
                 _privacyCollInfo[1].IdValue = "FRIENDS";
-                _privacyCollInfo[1].Privacy = CloudItemPrivacyType.FRIEND;
+                _privacyCollInfo[1].Privacy = CloudItemPrivacyType.ALL_FRIENDS;
                 _privacyCollInfo[1].IsSomeFriends = false;
 
                 _privacyCollInfo[2] = new CloudPrivacyInfo();
                 _privacyCollInfo[2].IdString = "FRIENDS_OF_FRIENDS";
                 _privacyCollInfo[2].IdValue = "FRIENDS-OF-FRIENDS";
-                _privacyCollInfo[2].Privacy = CloudItemPrivacyType.FRIEND_OF_FRIEND;
+                _privacyCollInfo[2].Privacy = CloudItemPrivacyType.FRIENDS_OF_FRIENDS;
                 _privacyCollInfo[2].IsSomeFriends = false;
 
                 _privacyCollInfo[3] = new CloudPrivacyInfo();
                 _privacyCollInfo[3].IdString = "SELF";
                 _privacyCollInfo[3].IdValue = "SELF";
-                _privacyCollInfo[3].Privacy = CloudItemPrivacyType.ONLY_ME;
+                _privacyCollInfo[3].Privacy = CloudItemPrivacyType.SELF;
                 _privacyCollInfo[3].IsSomeFriends = false;
 
                 _privacyCollInfo[4] = new CloudPrivacyInfo();

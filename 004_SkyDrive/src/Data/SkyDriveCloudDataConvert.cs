@@ -52,8 +52,8 @@ namespace SkyDrive.Data
                 cdcidV.Link = sdciiV.link;
                 // A root item has an empty or null parent_id, so it does not get SUB_ITEM. Any
                 // other item does.
-                cdcidV.EditType = (string.IsNullOrEmpty(sdciiV.parent_id) ? cdcidV.EditType : cdcidV.EditType | CloudItemInfo.CloudItemEditType.SUB_ITEM);
-                cdcidV.EditType |= CloudItemInfo.CloudItemEditType.RENAME;
+                cdcidV.EditType = (string.IsNullOrEmpty(sdciiV.parent_id) ? cdcidV.EditType : cdcidV.EditType | CloudItemInfo.IS_SUB_ITEM);
+                cdcidV.EditType |= CloudItemInfo.IS_CAN_UPDATE;
                 // Both timestamps are rewritten into local DateTime text, so callers see one
                 // format whatever the service sent.
                 cdcidV.CreatedTime = GetStandardDateTimeStr(sdciiV.created_time);
@@ -88,8 +88,8 @@ namespace SkyDrive.Data
                 cdcidV.ParentId = sdciiV.parent_id;
                 cdcidV.Count = sdciiV.GetCount();
                 cdcidV.Link = sdciiV.link;
-                cdcidV.EditType = (string.IsNullOrEmpty(sdciiV.parent_id) ? cdcidV.EditType : cdcidV.EditType | CloudItemInfo.CloudItemEditType.SUB_ITEM);
-                cdcidV.EditType |= CloudItemInfo.CloudItemEditType.RENAME;
+                cdcidV.EditType = (string.IsNullOrEmpty(sdciiV.parent_id) ? cdcidV.EditType : cdcidV.EditType | CloudItemInfo.IS_SUB_ITEM);
+                cdcidV.EditType |= CloudItemInfo.IS_CAN_UPDATE;
                 cdcidV.CreatedTime = GetStandardDateTimeStr(sdciiV.created_time);
                 cdcidV.UpdatedTime = GetStandardDateTimeStr(sdciiV.updated_time);
                 cdcidV.Source = sdciiV.source;

@@ -34,6 +34,8 @@ namespace CloudCore.Data
         public const int IS_CAN_UPDATE = 0x02;
         public const int IS_CAN_DELETE = 0x04;
         public const int IS_CAN_UPLOAD = 0x08;
+        public const int IS_SUB_ITEM = 0x10;
+        public const int IS_CAN_CREATEFOLDER = 0x20;
 
         public string Id { get; set; }
 

@@ -58,7 +58,8 @@ namespace CloudCore.Util
         }
 
         /// <summary>
-        /// GET sends no body; any other method sends RequestData with the URL data's ContentType.
+        /// GET sends no body; any other method sends RequestData, with the URL data's ContentType
+        /// unless a HTTPHEAD parameter gave one.
         /// </summary>
         protected virtual string SendSync(CloudUrlData urlDataV)
         {
@@ -71,7 +72,10 @@ namespace CloudCore.Util
                 {
                     return cwc.DownloadString(new Uri(urlDataV.RequestUrl));
                 }
-                cwc.Headers[HttpRequestHeader.ContentType] = urlDataV.ContentType;
+                if (string.IsNullOrEmpty(cwc.Headers[HttpRequestHeader.ContentType]))
+                {
+                    cwc.Headers[HttpRequestHeader.ContentType] = urlDataV.ContentType;
+                }
                 return cwc.UploadString(new Uri(urlDataV.RequestUrl), urlDataV.RequestMethod.ToString(), urlDataV.RequestData);
             }
             catch (WebException we)

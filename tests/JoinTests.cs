@@ -13,6 +13,7 @@ using Xunit;
 
 namespace Tests
 {
+    [Collection("CloudServer")]
     public class JoinTests
     {
         public static string Dll(string name)

@@ -18,11 +18,11 @@ namespace FaceBook
         CloudUpDownloadUrlFactoryInterface,
         CloudShareClientUrlFactoryInterface
     {
-        protected static string _redirectUri = "https://www.facebook.com/connect/login_success.html";
-        protected static string _loginUri = "https://www.facebook.com/dialog/oauth";
-        protected static string _refreshUri = "https://graph.facebook.com/oauth/access_token";
-        protected static string _logoutUri = "https://www.facebook.com/logout.php";
-        protected static string _apiUri = "https://graph.facebook.com/";
+        protected static string _redirectUri = CloudUrlData.GetCloudServerUrl("https://www.facebook.com/connect/login_success.html");
+        protected static string _loginUri = CloudUrlData.GetCloudServerUrl("https://www.facebook.com/dialog/oauth");
+        protected static string _refreshUri = CloudUrlData.GetCloudServerUrl("https://graph.facebook.com/oauth/access_token");
+        protected static string _logoutUri = CloudUrlData.GetCloudServerUrl("https://www.facebook.com/logout.php");
+        protected static string _apiUri = CloudUrlData.GetCloudServerUrl("https://graph.facebook.com/");
 
         #region Implement CloudConnectUrlFactoryInterface Interface
         public string GetLoginUrl(string appKeyV, string appSecretV, string scopeV)
@@ -161,6 +161,7 @@ namespace FaceBook
             cud.AddParameter("name", itemNameV);
             cud.AddParameter("message", itemDesV);
             cud.AddParameter("privacy", "{\"value\":\"SELF\"}");
+            cud.RequestMethod = CloudUrlData.Method.POST;
 
             return cud;
         }
@@ -169,7 +170,8 @@ namespace FaceBook
         {
             CloudUrlData cud = new CloudUrlData();                
             cud.RequestUrl = _apiUri + itemIdV;
-            cud.AddParameter("access_token", sessionDbV.Token + "  HTTP/1.1");
+            cud.AddParameter("access_token", sessionDbV.Token);
+            cud.RequestMethod = CloudUrlData.Method.DELETE;
 
             return cud;
         }
@@ -197,6 +199,8 @@ namespace FaceBook
             CloudUrlData cud = new CloudUrlData();
             cud.RequestUrl = _apiUri + itemIdV;
             cud.AddParameter("access_token", sessionDbV.Token);
+            cud.AddParameter("name", itemNameV);
+            cud.RequestMethod = CloudUrlData.Method.POST;
 
             return cud;
         }

@@ -171,3 +171,44 @@ namespace Tests
         }
     }
 }
+
+namespace Tests
+{
+    [Collection("CloudServer")]
+    public class FaceBookSignInTests
+    {
+        [Fact]
+        public void Login_InTheDialog_OnThisThreadAndOnItsOwn()
+        {
+            CloudConnectInterface connect = Host.Load("FaceBook").GetCloudConnect();
+            CloudSessionDataBase session = connect.Login(false);
+            Assert.False(session.Cancel);
+            Assert.True(ServerFixture.Server.Tokens.IsValid(session.Token));
+
+            CloudSessionDataBase threaded = connect.Login(IntPtr.Zero, true);
+            Assert.False(threaded.Cancel);
+            Assert.NotEqual(session.Token, threaded.Token);
+            Assert.True(connect.IsSessionDbValid(threaded));
+        }
+
+        [Fact]
+        public void Login_ClosedDialog_GivesCancel_LogoutDialogSignsOut()
+        {
+            CloudConnectInterface connect = Host.Load("FaceBook").GetCloudConnect();
+            ServerFixture.Server.HoldSignIn = true;
+            try
+            {
+                Host.CloseWhenShown<FaceBookCloudLoginDialog>();
+                Assert.True(connect.Login(false).Cancel);
+            }
+            finally
+            {
+                ServerFixture.Server.HoldSignIn = false;
+            }
+
+            CloudSessionDataBase session = connect.Login(false);
+            Assert.True(connect.Logout(session, true, IntPtr.Zero));
+            Assert.False(ServerFixture.Server.Tokens.IsValid(session.Token));
+        }
+    }
+}

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
+using System.Windows.Forms;
 using CloudCore;
 using CloudCore.Impl;
 using CloudCore.SessionDB;
@@ -24,6 +26,7 @@ namespace Tests
                 Server = new CloudServer.Server(0);
                 Server.Start();
                 Environment.SetEnvironmentVariable("CLOUD_SERVER", Server.BaseUrl);
+                Environment.SetEnvironmentVariable("MONO_BROWSER_ENGINE", "webkit");
             }
         }
 
@@ -59,6 +62,28 @@ namespace Tests
             {
                 return resolutionV.ResolutionLoginUrlMessage(new Uri(new Uri(loginUrlV), response.Headers["Location"]));
             }
+        }
+
+        /// <summary>
+        /// Closes the first open form of the given type, as a user would, while the caller waits in
+        /// a modal dialog.
+        /// </summary>
+        public static void CloseWhenShown<T>() where T : Form
+        {
+            new System.Threading.Thread(() =>
+            {
+                for (int i = 0; i < 600; i++)
+                {
+                    System.Threading.Thread.Sleep(50);
+                    Form form = null;
+                    try { form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible); } catch (InvalidOperationException) { }
+                    if (form != null)
+                    {
+                        form.BeginInvoke(new Action(form.Close));
+                        return;
+                    }
+                }
+            }) { IsBackground = true }.Start();
         }
 
         public static string TempFile(string nameV, int sizeV)

@@ -35,7 +35,11 @@ namespace CloudServer
         {
             if (ex.Host == "www.facebook.com")
             {
-                if (ex.Path == "dialog/oauth")
+                if (ex.Path == "dialog/oauth" && _server.HoldSignIn)
+                {
+                    ex.Page("Log in to Facebook");
+                }
+                else if (ex.Path == "dialog/oauth")
                 {
                     // approves at once: the token (or a code) goes to the redirect address
                     string token = _server.Tokens.Issue("fb");

@@ -174,6 +174,8 @@ namespace CloudServer
         readonly HttpListener _listener = new HttpListener();
         readonly List<IService> _services = new List<IService>();
         public readonly TokenStore Tokens = new TokenStore();
+        /// <summary>While true the sign-in pages wait for a user instead of approving at once.</summary>
+        public bool HoldSignIn;
         public readonly int Port;
         public string BaseUrl { get { return "http://127.0.0.1:" + Port; } }
 

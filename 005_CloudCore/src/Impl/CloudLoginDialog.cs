@@ -39,11 +39,24 @@ namespace CloudCore.Impl
 
         private void InitializeComponent()
         {
-            this.loginWebBrowser = new WebBrowser();
             this.loginProgressLabel = new Label();
             this.SuspendLayout();
             this.loginProgressLabel.Dock = DockStyle.Top;
             this.loginProgressLabel.Text = _loginProgressStr;
+            this.Controls.Add(this.loginProgressLabel);
+            this.ClientSize = new System.Drawing.Size(800, 450);
+            this.StartPosition = FormStartPosition.Manual;
+            this.Load += new EventHandler(this.CloudLoginDialog_Load);
+            this.ResumeLayout(false);
+        }
+
+        /// <summary>
+        /// The browser is made when the dialog loads, so that it lives on the dialog's own thread
+        /// (ShowDialogAsync shows the dialog on another thread than the one that built it).
+        /// </summary>
+        private void InitLoginWebBrowser()
+        {
+            this.loginWebBrowser = new WebBrowser();
             this.loginWebBrowser.Dock = DockStyle.Fill;
             this.loginWebBrowser.ScriptErrorsSuppressed = true;
             this.loginWebBrowser.DocumentCompleted += new WebBrowserDocumentCompletedEventHandler(this.loginWebBrowser_DocumentCompleted);
@@ -51,11 +64,7 @@ namespace CloudCore.Impl
             this.loginWebBrowser.Navigating += new WebBrowserNavigatingEventHandler(this.loginWebBrowser_Navigating);
             this.loginWebBrowser.NewWindow += new CancelEventHandler(this.loginWebBrowser_NewWindow);
             this.Controls.Add(this.loginWebBrowser);
-            this.Controls.Add(this.loginProgressLabel);
-            this.ClientSize = new System.Drawing.Size(800, 450);
-            this.StartPosition = FormStartPosition.Manual;
-            this.Load += new EventHandler(this.CloudLoginDialog_Load);
-            this.ResumeLayout(false);
+            this.loginWebBrowser.BringToFront();
         }
 
         public override void SetLoginProgressStr(string loginProgressStrV)
@@ -146,6 +155,7 @@ namespace CloudCore.Impl
 
         private void CloudLoginDialog_Load(object sender, EventArgs e)
         {
+            InitLoginWebBrowser();
             if (!string.IsNullOrEmpty(_requestUrl))
             {
                 loginWebBrowser.Navigate(_requestUrl);

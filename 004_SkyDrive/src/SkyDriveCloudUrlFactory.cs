@@ -22,13 +22,13 @@ namespace SkyDrive
         /// exchange and refresh requests all send it, and the token endpoint checks that they
         /// agree.
         /// </summary>
-        protected static string _redirectUrl = "http://www.redirect.example";
+        protected static string _redirectUrl = CloudUrlData.GetCloudServerUrl("http://www.redirect.example");
         protected static string _denyUrl = "";
-        protected static string _loginUrl = @"https://login.live.com/oauth20_authorize.srf";
-        protected static string _refreshUrl = @"https://login.live.com/oauth20_token.srf";
-        protected static string _logoutUrl = @"https://login.live.com/oauth20_logout.srf?client_id={0}&redirect_uri={1}";
-        protected static string _apiUrl = @"https://apis.live.net/v5.0/";
-        protected static string _updownloadUrl = @"https://apis.live.net/v5.0/";
+        protected static string _loginUrl = CloudUrlData.GetCloudServerUrl(@"https://login.live.com/oauth20_authorize.srf");
+        protected static string _refreshUrl = CloudUrlData.GetCloudServerUrl(@"https://login.live.com/oauth20_token.srf");
+        protected static string _logoutUrl = CloudUrlData.GetCloudServerUrl(@"https://login.live.com/oauth20_logout.srf?client_id={0}&redirect_uri={1}");
+        protected static string _apiUrl = CloudUrlData.GetCloudServerUrl(@"https://apis.live.net/v5.0/");
+        protected static string _updownloadUrl = CloudUrlData.GetCloudServerUrl(@"https://apis.live.net/v5.0/");
         #endregion
 
         public static string GetRedirectUrl()

@@ -192,6 +192,7 @@ namespace CloudServer
             Port = portV;
             _listener.Prefixes.Add(BaseUrl + "/");
             _services.Add(new FaceBookService(this));
+            _services.Add(new SkyDriveService(this));
         }
 
         /// <summary>The address of a real URL on this server.</summary>

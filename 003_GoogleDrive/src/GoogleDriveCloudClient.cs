@@ -64,7 +64,7 @@ namespace GoogleDrive
 
         public override SupportSameFileName IsSupportSameFileName()
         {
-            return SupportSameFileName.yes;
+            return SupportSameFileName.SUPPORT_SAME_FILE_NAME_UPLOAD;
         }
 
         public GoogleDrive.Data.GoogleDriveCloudAboutInfo GetAboutInfo()

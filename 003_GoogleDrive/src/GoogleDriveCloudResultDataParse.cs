@@ -95,7 +95,7 @@ namespace GoogleDrive
                 {
                     // A trashed item converts to null here, so the super root itself can come back
                     // null.
-                    ciiResult = GoogleDrive.Data.GoogleDriveCloudDataConvert.ItemInfoConvert(gdciiInfo, CloudItemInfo.CloudItemType.All);
+                    ciiResult = GoogleDrive.Data.GoogleDriveCloudDataConvert.ItemInfoConvert(gdciiInfo, CloudItemInfo.CloudItemType.ALL);
                 }
             }
 
@@ -118,7 +118,7 @@ namespace GoogleDrive
 
             if (gdciiInfo != null)
             {
-                ciiResult = GoogleDrive.Data.GoogleDriveCloudDataConvert.ItemInfoConvert(gdciiInfo, CloudItemInfo.CloudItemType.All);
+                ciiResult = GoogleDrive.Data.GoogleDriveCloudDataConvert.ItemInfoConvert(gdciiInfo, CloudItemInfo.CloudItemType.ALL);
             }
 
             return ciiResult;
@@ -138,7 +138,7 @@ namespace GoogleDrive
             // "no children" from a failed parse.
             if (gdciiInfo != null && gdciiInfo.items != null && gdciiInfo.items.Length > 0)
             {
-                ciiResult = GoogleDrive.Data.GoogleDriveCloudDataConvert.ItemInfoArrayConvert(gdciiInfo.items, CloudItemInfo.CloudItemType.Folder);
+                ciiResult = GoogleDrive.Data.GoogleDriveCloudDataConvert.ItemInfoArrayConvert(gdciiInfo.items, CloudItemInfo.CloudItemType.FOLDER);
             }
 
             return ciiResult;
@@ -156,7 +156,7 @@ namespace GoogleDrive
 
             if (gdciiInfo != null && gdciiInfo.items != null && gdciiInfo.items.Length > 0)
             {
-                ciiResult = GoogleDrive.Data.GoogleDriveCloudDataConvert.ItemInfoArrayConvert(gdciiInfo.items, CloudItemInfo.CloudItemType.File);
+                ciiResult = GoogleDrive.Data.GoogleDriveCloudDataConvert.ItemInfoArrayConvert(gdciiInfo.items, CloudItemInfo.CloudItemType.FILE);
             }
 
             return ciiResult;
@@ -174,7 +174,7 @@ namespace GoogleDrive
 
             if (gdciiInfo != null && gdciiInfo.items != null && gdciiInfo.items.Length > 0)
             {
-                ciiResult = GoogleDrive.Data.GoogleDriveCloudDataConvert.ItemInfoArrayConvert(gdciiInfo.items, CloudItemInfo.CloudItemType.All);
+                ciiResult = GoogleDrive.Data.GoogleDriveCloudDataConvert.ItemInfoArrayConvert(gdciiInfo.items, CloudItemInfo.CloudItemType.ALL);
             }
 
             return ciiResult;

@@ -32,29 +32,36 @@ namespace CloudServer
 
         public string Header(string nameV) { return Context.Request.Headers[nameV]; }
 
-        /// <summary>The file part of a multipart/form-data body, or the whole body otherwise.</summary>
-        public byte[] FileBytes()
+        /// <summary>The parts of a multipart body: their header text and their bytes.</summary>
+        public List<KeyValuePair<string, byte[]>> Parts()
         {
+            List<KeyValuePair<string, byte[]>> parts = new List<KeyValuePair<string, byte[]>>();
             string contentType = Context.Request.ContentType ?? "";
             int index = contentType.IndexOf("boundary=");
-            if (index < 0) return Body;
+            if (index < 0) return parts;
             byte[] delimiter = Encoding.ASCII.GetBytes("--" + contentType.Substring(index + 9).Trim('"'));
             int pos = Find(Body, delimiter, 0);
             while (pos >= 0)
             {
                 int headerEnd = Find(Body, Encoding.ASCII.GetBytes("\r\n\r\n"), pos);
-                if (headerEnd < 0) break;
-                string headers = Encoding.UTF8.GetString(Body, pos, headerEnd - pos);
-                int next = Find(Body, delimiter, headerEnd);
+                int next = headerEnd < 0 ? -1 : Find(Body, delimiter, headerEnd);
                 if (next < 0) break;
-                if (headers.Contains("filename=") || !headers.Contains("name="))
-                {
-                    int start = headerEnd + 4;
-                    byte[] file = new byte[next - 2 - start];
-                    Array.Copy(Body, start, file, 0, file.Length);
-                    return file;
-                }
+                byte[] data = new byte[next - 2 - (headerEnd + 4)];
+                Array.Copy(Body, headerEnd + 4, data, 0, data.Length);
+                parts.Add(new KeyValuePair<string, byte[]>(Encoding.UTF8.GetString(Body, pos, headerEnd - pos), data));
                 pos = next;
+            }
+            return parts;
+        }
+
+        /// <summary>The file part of a multipart body (one with a file name, or with no field name),
+        /// or the whole body when it is not multipart.</summary>
+        public byte[] FileBytes()
+        {
+            List<KeyValuePair<string, byte[]>> parts = Parts();
+            for (int i = parts.Count - 1; i >= 0; i--)
+            {
+                if (parts[i].Key.Contains("filename=") || !parts[i].Key.Contains("name=")) return parts[i].Value;
             }
             return Body;
         }
@@ -193,6 +200,7 @@ namespace CloudServer
             _listener.Prefixes.Add(BaseUrl + "/");
             _services.Add(new FaceBookService(this));
             _services.Add(new SkyDriveService(this));
+            _services.Add(new GoogleDriveService(this));
         }
 
         /// <summary>The address of a real URL on this server.</summary>

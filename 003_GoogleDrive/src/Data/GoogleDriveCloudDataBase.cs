@@ -67,7 +67,7 @@ namespace GoogleDrive.Data
                 result.Description = gdciiV.description;
                 result.ParentId = (gdciiV.parents == null || gdciiV.parents.Length < 1 ? "" : gdciiV.parents[0].id);
                 // Folders are typed All rather than Folder.
-                result.Type = (isFolder ? CloudItemInfo.CloudItemType.All : CloudItemInfo.CloudItemType.File);
+                result.Type = (isFolder ? CloudItemInfo.CloudItemType.ALL : CloudItemInfo.CloudItemType.FILE);
 
                 // Dates are re-rendered in the local culture format. An unparseable or missing
                 // date becomes DateTime.MinValue, not the current time, because TryParse
@@ -164,12 +164,12 @@ namespace GoogleDrive.Data
             if (isFolder)
             {
                 //外部需尋找檔案，及允許folder時
-                if (type == CloudItemInfo.CloudItemType.File) { return false; }
+                if (type == CloudItemInfo.CloudItemType.FILE) { return false; }
             }
             else
             {
                 //外部需尋找資料夾，及允許file時
-                if (type == CloudItemInfo.CloudItemType.Folder) { return false; }
+                if (type == CloudItemInfo.CloudItemType.FOLDER) { return false; }
             }
 
             //在垃圾桶的內容都不顯示

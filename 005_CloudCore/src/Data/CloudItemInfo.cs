@@ -23,7 +23,8 @@ namespace CloudCore.Data
             VIDEO,
             MUSIC,
             FILE,
-            NONE
+            NONE,
+            ALL
         }
 
         /// <summary>

@@ -181,6 +181,8 @@ namespace CloudServer
         readonly HttpListener _listener = new HttpListener();
         readonly List<IService> _services = new List<IService>();
         public readonly TokenStore Tokens = new TokenStore();
+        /// <summary>Every request received, as "METHOD host/path?query".</summary>
+        public readonly List<string> Requests = new List<string>();
         /// <summary>While true the sign-in pages wait for a user instead of approving at once.</summary>
         public bool HoldSignIn;
         public readonly int Port;
@@ -201,6 +203,7 @@ namespace CloudServer
             _services.Add(new FaceBookService(this));
             _services.Add(new SkyDriveService(this));
             _services.Add(new GoogleDriveService(this));
+            _services.Add(new EvernoteService(this));
         }
 
         /// <summary>The address of a real URL on this server.</summary>
@@ -244,6 +247,7 @@ namespace CloudServer
                 context.Request.InputStream.CopyTo(body);
                 ex.Body = body.ToArray();
                 Console.WriteLine("[CloudServer] " + ex.Method + " " + ex.Host + "/" + ex.Path);
+                lock (Requests) Requests.Add(ex.Method + " " + ex.Host + "/" + ex.Path + context.Request.Url.Query);
                 bool handled = false;
                 lock (_services)
                 {

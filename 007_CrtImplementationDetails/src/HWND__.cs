@@ -1,0 +1,7 @@
+/// <summary>
+/// The native window handle type: an HWND__* is the parent window's handle.
+/// </summary>
+public struct HWND__
+{
+    public int unused;
+}

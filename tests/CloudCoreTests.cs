@@ -168,39 +168,27 @@ namespace Tests
             Assert.Null(CloudUrlData.GetUrlParameters("http://h/cb"));
         }
 
-        class Status : CloudUpDownloadStatusInterface
-        {
-            public List<int> Progress = new List<int>();
-            public CloudException Err;
-            public Action OnProgress;
-            public void ProgressChanged(int progressV, string taskIdV) { Progress.Add(progressV); if (OnProgress != null) OnProgress(); }
-            public void Error(CloudException exceptionV, string taskIdV) { Err = exceptionV; }
-            public void CancelOK(string taskIdV) { }
-            public void StartLoad(string taskIdV) { }
-            public void EndLoad(string taskIdV, string itemIdV) { }
-        }
-
         [Fact]
         public void FileStreamHandle_CopiesReportsProgressAndCancels()
         {
             byte[] data = new byte[4096];
             new Random(1).NextBytes(data);
             MemoryStream outS = new MemoryStream();
-            Status st = new Status();
+            RecordingStatus st = new RecordingStatus();
             Assert.True(new CloudFileStreamHandle().CopyStream("t", new MemoryStream(data), outS, st, data.Length));
             Assert.Equal(data, outS.ToArray());
             Assert.Equal(new List<int> { 25, 50, 75, 100 }, st.Progress);
 
             CloudFileStreamHandle handle = new CloudFileStreamHandle();
             outS = new MemoryStream();
-            st = new Status { OnProgress = handle.Cancel };
+            st = new RecordingStatus { OnProgress = r => handle.Cancel() };
             Assert.True(handle.CopyStream("t", new MemoryStream(data), outS, st, data.Length));
             Assert.True(handle.CopyCancel);
             Assert.Equal(1024, outS.Length);
 
             MemoryStream closed = new MemoryStream();
             closed.Close();
-            st = new Status();
+            st = new RecordingStatus();
             Assert.Throws<CloudException>(() => new CloudFileStreamHandle().CopyStream("t", new MemoryStream(data), closed, st, data.Length));
             Assert.NotNull(st.Err);
         }

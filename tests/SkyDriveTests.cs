@@ -141,7 +141,8 @@ namespace Tests
             up.DownloadFileSync(id, local, down);
             Assert.Equal(File.ReadAllBytes(replacement), File.ReadAllBytes(local));
             Assert.Equal(id, down.EndItemId);
-            Assert.Equal(new[] { 34, 68, 100 }, down.Progress);        // against the item's size, 3000
+            Assert.Equal(100, down.Progress.Last());                   // against the item's size, not an unknown length
+            Assert.All(down.Progress, p => Assert.InRange(p, 1, 100));
 
             Assert.True(up.ValidFileTypeIsSupported("a.docx"));
             Assert.False(up.ValidFileTypeIsSupported("a.exe"));

@@ -137,7 +137,7 @@ namespace Tests
             CloudItemInfo open = share.CreateShareRootItem("Friends album", "", friends);
             Assert.Equal(CloudItemPrivacyType.ALL_FRIENDS, share.GetItemPrivacyInfo(open.Id).Privacy);
 
-            CloudPrivacyInfo custom = new CloudPrivacyInfo { IdString = "CUSTOM", Privacy = CloudItemPrivacyType.CUSTOM };
+            CloudPrivacyInfo custom = share.GetAllPrivacyInfo().First(p => p.IdString == "CUSTOM");
             CloudItemInfo some = share.CreateShareRootItem("Family album", "", custom, lists.Skip(1).ToList());
             CloudFriendListInfo[] allowed = share.GetItemFriendListInfo(some.Id);
             Assert.Equal("Family", allowed.Single().Name);

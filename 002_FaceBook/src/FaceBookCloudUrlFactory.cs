@@ -319,7 +319,7 @@ namespace FaceBook
         }
 
         /// <summary>
-        /// Privacy value: null info gives SELF, Custom gives CUSTOM plus the allowed friends list,
+        /// Privacy value: null info gives SELF, the CUSTOM choice (SOME_FRIENDS) gives CUSTOM plus the allowed friends list,
         /// any other gives the info's IdString.
         /// </summary>
         public CloudUrlData GetCreateShareRootItemUrl(CloudSessionDataBase sessionDbV, string itemNameV, string itemDesV, CloudPrivacyInfo privacyInfoV, List<CloudFriendListInfo> friendInfoListV)
@@ -330,8 +330,8 @@ namespace FaceBook
             cud.AddParameter("name", itemNameV);
             cud.AddParameter("message", itemDesV);
             string privacyValue = privacyInfoV == null ? "SELF" 
-                : privacyInfoV.Privacy == CloudItemPrivacyType.CUSTOM ? "CUSTOM" :  privacyInfoV.IdString;
-            if (privacyInfoV != null && privacyInfoV.Privacy == CloudItemPrivacyType.CUSTOM)
+                : privacyInfoV.Privacy == CloudItemPrivacyType.SOME_FRIENDS ? "CUSTOM" :  privacyInfoV.IdString;
+            if (privacyInfoV != null && privacyInfoV.Privacy == CloudItemPrivacyType.SOME_FRIENDS)
                 cud.AddParameter("privacy", "{\"value\":\"" + privacyValue + "\"" + this.GetFriendListStr(friendInfoListV)+ "}");
             else
                 cud.AddParameter("privacy", "{\"value\":\"" + privacyValue + "\"}");

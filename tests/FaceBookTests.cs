@@ -71,6 +71,7 @@ namespace Tests
             CloudItemInfo[] photos = Client.GetAllFiles(album.Id);
             Assert.Equal(new[] { st.EndItemId }, photos.Select(p => p.Id));
             Assert.Equal("b.jpg", photos[0].Name);
+            Assert.Equal("", photos[0].ParentId);
             Assert.Single(Client.GetAllItems(album.Id));
             Assert.Equal("Browse", Client.GetItemDetail(album.Id).Name);
             Assert.ThrowsAny<Exception>(() => Client.GetAllFolders(album.Id));
@@ -82,7 +83,9 @@ namespace Tests
             CloudItemInfo album = Client.CreateRootItem("Holiday", "sea");
             Assert.Equal("Holiday", album.Name);
             Assert.True(album.IsFolder);
-            Assert.Equal("Summer", Client.UpdateItem(album.Id, "Summer", "").Name);
+            CloudItemInfo renamed = Client.UpdateItem(album.Id, "Summer", "beach");
+            Assert.Equal("Summer", renamed.Name);
+            Assert.Equal("beach", renamed.Description);
             Assert.True(Client.DeleteItem(album.Id));
             Assert.DoesNotContain(Client.GetAllRootFolders() ?? new CloudItemInfo[0], a => a.Id == album.Id);
             Assert.Null(Client.CreateItem(album.Id, "sub", ""));
@@ -164,6 +167,8 @@ namespace Tests
             ServerFixture.Server.Tokens.Expire(_session.Token);
             CloudException expired = Assert.Throws<CloudException>(() => Client.GetAllRootFolders());
             Assert.Equal(CloudException.CloudErrorCode.CLOUD_PROTOCOL_401, expired.GetCloudErrorCode());
+            AggregateException detail = Assert.Throws<AggregateException>(() => System.Threading.Tasks.Task.Run(() => Client.GetItemDetail("999999")).Wait(20000));
+            Assert.Equal(CloudException.CloudErrorCode.CLOUD_PROTOCOL_401, ((CloudException)detail.InnerException).GetCloudErrorCode());
 
             CloudSessionDataBase fresh = Host.SignIn(new FaceBookCloudUrlFactory().GetLoginUrl("app", "", ""), new FaceBookCloudOAuthMessageResolution());
             CloudException missing = Assert.Throws<CloudException>(() => Host.Load("FaceBook").GetCloudClient(fresh).GetItemDetail("999999"));

@@ -49,9 +49,9 @@ namespace FaceBook
         }
 
         /// <summary>
-        /// Retries until an item parses. A CloudException with "400" waits 3 seconds and tries
+        /// Retries only on a CloudException with "400": it waits 3 seconds and tries
         /// again, up to four tries in all, then is rethrown as ConnectionInvalidRedirect. Other
-        /// CloudExceptions and null results loop again with no delay and no cap.
+        /// CloudExceptions are rethrown, and a reply that parses to no item gives null.
         /// </summary>
         public override CloudItemInfo GetItemDetail(string itemIdV)
         {
@@ -72,7 +72,7 @@ namespace FaceBook
 
                     ret = _crdpi.GetParseItemInfo(result);
 
-                    if (ret != null) break;
+                    break;
                 }
                 catch (CloudException e)
                 {
@@ -87,6 +87,7 @@ namespace FaceBook
                             throw new CloudException(CloudException.CloudErrorCode.ConnectionInvalidRedirect, e.Message, e);
                         }
                     }
+                    else throw;
                 }
                 j++;
             }

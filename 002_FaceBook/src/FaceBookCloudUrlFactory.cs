@@ -200,6 +200,7 @@ namespace FaceBook
             cud.RequestUrl = _apiUri + itemIdV;
             cud.AddParameter("access_token", sessionDbV.Token);
             cud.AddParameter("name", itemNameV);
+            cud.AddParameter("message", itemDesV);
             cud.RequestMethod = CloudUrlData.Method.POST;
 
             return cud;

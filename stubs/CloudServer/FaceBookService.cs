@@ -114,6 +114,7 @@ namespace CloudServer
             {
                 Item item = _items[id];
                 if (ex.Method == "POST" && ex.Query["name"] != null) item.Name = ex.Query["name"];
+                if (ex.Method == "POST" && ex.Query["message"] != null) item.Description = ex.Query["message"];
                 ex.Json(Detail(item));
             }
         }

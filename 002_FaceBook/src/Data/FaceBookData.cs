@@ -272,7 +272,7 @@ namespace FaceBook.Data
             ciiV.Name = (String.IsNullOrEmpty(piV.name) ? (piV.id) : piV.name )+ ".jpg";
             ciiV.Description = piV.name;
 
-            ciiV.ParentId = piV.name;
+            ciiV.ParentId = "";
             ciiV.Size = 0;
             ciiV.Type = CloudItemInfo.CloudItemType.NONE;
             ciiV.Count = 0;

@@ -95,6 +95,8 @@ namespace Tests
             Assert.Contains(rootItems, i => i.Name == "Team");        // shared with the user, after the own ones
             Assert.Contains(rootItems, i => i.Name == "plan.txt");
             Assert.True(Array.FindIndex(rootItems, i => i.Id == folder.Id) < Array.FindIndex(rootItems, i => i.Name == "Team"));
+            Assert.Equal(0, rootItems.Single(i => i.Name == "Team").EditType);    // shared: not editable
+            Assert.NotEqual(0, rootItems.Single(i => i.Id == folder.Id).EditType);
             Assert.Contains(Client.GetAllRootFolders(), i => i.Name == "Team");
             Assert.DoesNotContain(Client.GetAllRootFolders(), i => i.Name == "plan.txt");
             Assert.Contains(Client.GetAllRootFiles(), i => i.Name == "plan.txt");
@@ -108,7 +110,8 @@ namespace Tests
         [Fact]
         public void Folders_CreateRenameDelete_AndRenameFailure()
         {
-            CloudItemInfo folder = Client.CreateRootItem("Docs", "mine");
+            CloudItemInfo folder = Client.CreateRootItem("Docs \"A\\B\"", "mine");
+            Assert.Equal("Docs \"A\\B\"", folder.Name);
             Assert.True(folder.IsFolder);
             Assert.Equal(SkyServer.RootId, folder.ParentId);
             CloudItemInfo sub = Client.CreateItem(folder.Id, "Inner", "");

@@ -102,12 +102,13 @@ namespace SkyDrive
             }
             catch (CloudException e)
             {
-                // Only an error whose message contains 400 is rethrown as a rename failure; any
-                // other CloudException is swallowed and null is returned.
+                // An error whose message contains 400 is rethrown as a rename failure; any other
+                // CloudException is rethrown as it is.
                 if (e.Message.Contains("400"))
                 {
                     throw new CloudException(CloudException.CloudErrorCode.Update_Rename_Failed, e.Message, e);
                 }
+                throw;
             }
             return null;
         }
@@ -163,7 +164,7 @@ namespace SkyDrive
                 strRootArr = _cssion.GetResponseDataSync(cudShareRootItems);
             }
             // A null response string is passed to the parser when no URL could be built.
-            return _crdpi.GetParseAllRootItemsInfo(strRootArr);
+            return SetShareCloudItem(_crdpi.GetParseAllRootItemsInfo(strRootArr));
         }
 
         /// <summary>
@@ -178,7 +179,7 @@ namespace SkyDrive
             {
                 strRootArr = _cssion.GetResponseDataSync(cudShareRootFolders);
             }
-            return _crdpi.GetParseAllRootFoldersInfo(strRootArr);
+            return SetShareCloudItem(_crdpi.GetParseAllRootFoldersInfo(strRootArr));
         }
 
         /// <summary>
@@ -193,7 +194,7 @@ namespace SkyDrive
             {
                 strRootArr = _cssion.GetResponseDataSync(cudShareRootFiles);
             }
-            return _crdpi.GetParseAllRootFilesInfo(strRootArr);
+            return SetShareCloudItem(_crdpi.GetParseAllRootFilesInfo(strRootArr));
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Web;
 
 using CloudCore;
 using CloudCore.SessionDB;
@@ -257,13 +258,13 @@ namespace SkyDrive
         }
 
         /// <summary>
-        /// Builds the JSON body by plain concatenation. The name and description are inserted
-        /// without escaping, so a quote or backslash in them changes the JSON.
+        /// Builds the JSON body by concatenation, with the name and description escaped as JSON
+        /// strings.
         /// </summary>
         private string GetRequestData(string itemNameV, string itemDesV)
         {
-            string dataT = "{\r\n \"name\": \"" + itemNameV +
-                              "\",\r\n \"description\": \"" + itemDesV +
+            string dataT = "{\r\n \"name\": \"" + HttpUtility.JavaScriptStringEncode(itemNameV) +
+                              "\",\r\n \"description\": \"" + HttpUtility.JavaScriptStringEncode(itemDesV) +
                               "\" \r\n}";
             return dataT;
         }

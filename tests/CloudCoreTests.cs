@@ -63,11 +63,12 @@ namespace Tests
         {
             string file = Path.Combine(NewTempDir(), "a.ini");
             File.WriteAllLines(file, new[] {
-                "; a comment line", "top=1 # trailing comment", "[Sec]", "a=b=c", "semi=x;cut", "=dropped", "[Other]", "k=v" });
+                "; a comment line", "top=1 # trailing comment", "[Sec]", "a=b=c", "semi=x;cut", "=dropped", "[Other]", "k=v", "sp = v w" });
             CloudPropertiesInfo props = CloudPropertiesInfo.OpenRead(file);
             Assert.Equal("1", props.GetDefaultPropertiesValue("top"));
             Assert.Equal("b=c", props.GetPropertiesValue("Sec", "a"));
-            Assert.Equal("x", props.GetPropertiesValue("Sec", "semi"));
+            Assert.Equal("x;cut", props.GetPropertiesValue("Sec", "semi"));
+            Assert.Equal("v w", props.GetPropertiesValue("Other", "sp"));
             Assert.Equal(2, props.GetAllSubProperties("Sec").Count);
 
             props.AddPropertiesValue("Other", "n", "m");
@@ -77,6 +78,8 @@ namespace Tests
             Assert.Equal("m", again.GetPropertiesValue("Other", "n"));
             Assert.Equal("v", again.GetPropertiesValue("Other", "k"));
             Assert.Null(again.GetDefaultPropertiesValue("top"));
+            Assert.Equal("x;cut", again.GetPropertiesValue("Sec", "semi"));
+            Assert.ThrowsAny<IOException>(() => again.Save(Path.Combine(file, "missing", "b.ini")));
         }
 
         static CloudItemInfo Item(string id, string parentId, bool isFolder)

@@ -140,6 +140,7 @@ namespace Tests
             Assert.Equal("report.pdf", Client.GetItemDetail(id).Name);
 
             string local = Path.Combine(Path.GetDirectoryName(replacement), "down.pdf");
+            File.WriteAllBytes(local, new byte[8000]);                 // an older, longer file is replaced whole
             RecordingStatus down = new RecordingStatus();
             up.DownloadFileSync(id, local, down);
             Assert.Equal(File.ReadAllBytes(replacement), File.ReadAllBytes(local));

@@ -179,8 +179,9 @@ namespace CloudCore.Impl
 				sessionDataBase.Cancel = true;
 			}
 
-			// The dialog is dropped after each login, so the next call builds a fresh one through
+			// The dialog is disposed after each login, so the next call builds a fresh one through
 			// InitLoginDialog unless a subclass supplies its own.
+			_cLoginDlg.Dispose();
 			_cLoginDlg = null;
 			GC.Collect();
 

@@ -48,8 +48,8 @@ namespace CloudCore.Impl
         public bool CopyStream(string taskIdV, Stream inV, Stream outV, CloudUpDownloadStatusInterface cudiV)
         {
             // The fifth argument is the total size used for progress, not a buffer size; progress
-            // is worked out against 1 MiB.
-            return CopyStream(taskIdV, inV, outV, cudiV, 1024 * 1024);
+            // is worked out against the stream's length, or 1 MiB when it has none.
+            return CopyStream(taskIdV, inV, outV, cudiV, inV.CanSeek ? inV.Length : 1024 * 1024);
         }
 
         /// <summary>

@@ -21,7 +21,7 @@ namespace CloudCore.Impl
       public class CloudUpDownloadClient:CloudBase, CloudUpDownloadClientInterface
       {
          /// <summary>
-         /// Incremented without locking by every instance on each task id request, so ids from
+         /// Incremented atomically by every instance on each task id request, so ids from
          /// several instances share one counter.
          /// </summary>
          protected static int _num;
@@ -158,13 +158,13 @@ namespace CloudCore.Impl
             // earlier in setup does nothing.
             if (_isMultiTask)
             {
+               lock (_taskList)
                if (_taskList.ContainsKey(taskIdV))
                {
                   // Cancel sets the handle's flag; the transfer method sees CopyCancel after
                   // CopyStream returns and reports CancelOK itself.
                   _taskList[taskIdV].Cancel();
-                  // The finished transfer methods never remove their entry, so removal happens
-                  // only here; an uncancelled id stays in _taskList.
+                  // The transfer methods also remove their entry when they end.
                   _taskList.Remove(taskIdV);
                }
             }
@@ -310,7 +310,7 @@ namespace CloudCore.Impl
                {
                   // Dictionary.Add throws if the id is already present, so a reused task id fails
                   // here.
-                  _taskList.Add(taskIdV, cfstream);
+                  lock (_taskList) _taskList.Add(taskIdV, cfstream);
                }
                else
                {
@@ -378,6 +378,7 @@ namespace CloudCore.Impl
                // Runs on every path and may close streams already closed above; CloseStream
                // swallows errors from that.
                CloseStream(reader, writer);
+               lock (_taskList) _taskList.Remove(taskIdV);
                if (cufb != null)
                {
                   // Also runs after a successful response, ending the request on every path.
@@ -479,7 +480,7 @@ namespace CloudCore.Impl
                if (_isMultiTask)
                {
                   // As with upload, a duplicate task id throws here.
-                  _taskList.Add(taskIdV, cfstream);
+                  lock (_taskList) _taskList.Add(taskIdV, cfstream);
                }
                else
                {
@@ -529,6 +530,7 @@ namespace CloudCore.Impl
             {
                // Runs on every path and also aborts the request after success.
                CloseStream(reader, writer);
+               lock (_taskList) _taskList.Remove(taskIdV);
                if (cufb != null)
                {
                   cufb.AbortRequest();
@@ -608,7 +610,7 @@ namespace CloudCore.Impl
                CloudFileStreamHandle cfstream = new CloudFileStreamHandle();
                if (_isMultiTask)
                {
-                  _taskList.Add(taskIdV, cfstream);
+                  lock (_taskList) _taskList.Add(taskIdV, cfstream);
                }
                else
                {
@@ -646,6 +648,7 @@ namespace CloudCore.Impl
             finally
             {
                CloseStream(reader, writer);
+               lock (_taskList) _taskList.Remove(taskIdV);
             }
          }
 
@@ -685,12 +688,11 @@ namespace CloudCore.Impl
 
          protected virtual string GetOnlyOneTaskId(string itemIdV)
          {
-            // Not thread-safe; the tick count added below keeps ids distinct if two calls race.
-            _num++;
+            int num = System.Threading.Interlocked.Increment(ref _num);
 
             // Example: the third call for item "abc" gives "3_abc_" followed by the current tick
             // count.
-            return _num.ToString() + "_" + itemIdV + "_" + DateTime.Now.Ticks.ToString();
+            return num.ToString() + "_" + itemIdV + "_" + DateTime.Now.Ticks.ToString();
          }
 
          protected virtual string GetFileName(string localFilePathV)
@@ -736,8 +738,8 @@ namespace CloudCore.Impl
 
          #region private function
          /// <summary>
-         /// An existing file is opened for writing without truncation, so a shorter download leaves
-         /// the old file's tail in place.
+         /// An existing file is opened for writing and truncated, so a shorter download leaves
+         /// nothing of the old file.
          /// </summary>
          private Stream GetWriteStreamFromFile(string localFilePathV)
          {
@@ -751,7 +753,7 @@ namespace CloudCore.Impl
                }
                else
                {
-                  fs = fi.OpenWrite();
+                  fs = fi.Open(FileMode.Truncate, FileAccess.Write);
                }
 
             }

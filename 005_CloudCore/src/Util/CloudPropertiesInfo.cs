@@ -141,11 +141,11 @@ namespace CloudCore.Util
                                     paratitle = _defaultParaTitle;
                                 }
 
-                                String key = lineText.Substring(0, index); //用等号将字符串分开，左边是键，右边是值
+                                String key = lineText.Substring(0, index).Trim(); //用等号将字符串分开，左边是键，右边是值
                                 String value = string.Empty;
                                 if (index + 1 < lineText.Length)
                                 {
-                                    value = lineText.Substring(index + 1);
+                                    value = lineText.Substring(index + 1).Trim();
                                 }
                                 // A duplicate key in one section throws here and ends the load at
                                 // that point.
@@ -227,8 +227,10 @@ namespace CloudCore.Util
             }
             catch (Exception e)
             {
-                // A write failure is only logged, so the file may be left partly written.
+                // A write failure is logged and rethrown, so the caller knows the file may be
+                // left partly written.
                 Console.WriteLine(e.Message);
+                throw;
             }
             finally
             {
@@ -483,17 +485,15 @@ namespace CloudCore.Util
         {
             if (!string.IsNullOrEmpty(lineText))
             {
-                // Text from the first ';' onward is cut. A value that contains ';' is therefore
-                // truncated when read back.
-                int index = lineText.IndexOf(';'); //在每行字符串中找到是否包含“;”，如果没找到返回“-1”。
-                // index 0, a line starting with ';', is not cut here; such a line is only dropped
-                // if it also fails the '[...]' and key=value checks.
-                if (index > 0)
-                    lineText = lineText.Substring(0, index); //如果第一个字符不是“;”则截取
+                // A comment starts with ';' or '#' at the start of the line or after a space, so
+                // "a=x;y" keeps its value "x;y" while "a=x ;y" gives "x" and "; a=b" is dropped.
+                int index = (" " + lineText).IndexOf(" ;"); //在每行字符串中找到是否包含“;”，如果没找到返回“-1”。
+                if (index >= 0)
+                    lineText = lineText.Substring(0, index); //截取“;”之前的内容
 
-                index = lineText.IndexOf('#'); //在每行字符串中找到是否包含“#”，如果没找到返回“-1”。
-                if (index > 0)
-                    lineText = lineText.Substring(0, index); //如果第一个字符不是“#”则截取
+                index = (" " + lineText).IndexOf(" #"); //在每行字符串中找到是否包含“#”，如果没找到返回“-1”。
+                if (index >= 0)
+                    lineText = lineText.Substring(0, index); //截取“#”之前的内容
 
                 // Trimming means keys and values lose their leading and trailing spaces when the
                 // file is loaded.

@@ -246,10 +246,10 @@ namespace CloudCore.Util
                 {
                     urlPraras = new Dictionary<string, string>();
                 }
-                // A pair without "=" throws here, and a repeated key throws on Add; a value with
-                // "=" keeps only the text before the second "=".
+                // A pair without "=" gets an empty value, and a repeated key keeps its last value;
+                // a value with "=" keeps only the text before the second "=".
                 string[] strs1 = strs[i].Split(new char[] { '=' });
-                urlPraras.Add(strs1[0], strs1[1]);
+                urlPraras[strs1[0]] = strs1.Length > 1 ? strs1[1] : "";
             }
             // Null is returned when there is no marker or no pairs, never an empty dictionary.
             return urlPraras;

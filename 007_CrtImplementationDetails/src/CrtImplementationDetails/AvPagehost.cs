@@ -49,14 +49,10 @@ using System.Security;
         			AvPageHost.hostedPage.AnnotStore.AddAnnotation(this.ann); 
         			break;
                 case ActionType.ADD_ANCHOR:
-                    // Redo of ADD_ANCHOR removes the saved anchor. A null resource or an anchor
-                    // that is no longer attached leaves the list unchanged.
-                    if (null != this.res)
-                    {
-                        int index = this.ann.Anchors.IndexOf(this.res);
-                        if (-1 != index)
-                            this.ann.Anchors.RemoveAt(index);
-                    }
+                    // Redo of ADD_ANCHOR adds the saved anchor again.
+                    AnnotationResource resource = this.res;
+                    if (null != resource)
+                        this.ann.Anchors.Add(resource);
         			break;
         		default:
         			break;
@@ -82,9 +78,14 @@ using System.Security;
         			AvPageHost.hostedPage.AnnotStore.DeleteAnnotation(this.ann.Id); 
         			break;
                 case ActionType.ADD_ANCHOR:
-                    AnnotationResource resource = this.res;
-                    if (null != resource)
-                        this.ann.Anchors.Add(resource);
+                    // Undo of ADD_ANCHOR removes the saved anchor. A null resource or an anchor
+                    // that is no longer attached leaves the list unchanged.
+                    if (null != this.res)
+                    {
+                        int index = this.ann.Anchors.IndexOf(this.res);
+                        if (-1 != index)
+                            this.ann.Anchors.RemoveAt(index);
+                    }
         			break;
         		default:
         			break;

@@ -160,6 +160,7 @@ namespace DropBox
             // A closed modal dialog is hidden rather than disposed, so its timers would otherwise
             // keep ticking.
             getTokenTimer.Stop();
+            startProcessTimer.Stop();
         }
 
         /// <summary>

@@ -14,7 +14,7 @@ using Xunit;
 namespace Tests
 {
     [Collection("CloudServer")]
-    public class JoinTests
+    public class PluginTests
     {
         public static string Dll(string name)
         {

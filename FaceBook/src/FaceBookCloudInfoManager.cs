@@ -14,8 +14,7 @@ namespace FaceBook
                 + "3g2,3gp,3gpp,asf,avi,dat,divx,dv,f4v,flv,m2ts,m4v,mkv,mod,mov,mp4,mpe,mpeg,mpeg4,mpg,mts,nsv,ogm,ogv,qt,tod,ts,vob,wmv";
         public static string GetCloudSupportType()
         {
-            string retString = _cloudSupportType.ToUpper();
-            return retString;
+            return _cloudSupportType.ToUpper();
         }
 
         #region Implement CloudInfoManagerInterface Interface

@@ -96,8 +96,7 @@ namespace SkyDrive
                 CloudItemInfo ciiRet = _crdpi.GetParseItemInfo(strRetInfo);
                 if(ciiRet != null)
                 {
-                    String itemIdNew = ciiRet.Id;
-                    return GetItemDetail(itemIdNew);
+                    return GetItemDetail(ciiRet.Id);
                 }
             }
             catch (CloudException e)

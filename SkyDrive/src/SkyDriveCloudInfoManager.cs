@@ -26,8 +26,7 @@ namespace SkyDrive
         {
             // Upper-cased so that every entry is in upper case, whatever case is used in the list
             // above.
-            string typeT = _cloudSupportType.ToUpper();
-            return typeT;
+            return _cloudSupportType.ToUpper();
         }
         /// <summary>
         /// 重载虚函数

@@ -23,8 +23,7 @@ namespace SkyDrive
             {
                 return null;
             }
-            CloudCore.Data.CloudUserInfo cui = Data.SkyDriveCloudDataConvert.UserInfoConvert(sdcui);
-            return cui;
+            return Data.SkyDriveCloudDataConvert.UserInfoConvert(sdcui);
         }
 
         public CloudCore.Data.CloudUserQuotaInfo GetParseUserQuotaInfo(string resultDataV)
@@ -57,8 +56,7 @@ namespace SkyDrive
             {
                 return null;
             }
-            CloudItemInfo cii = Data.SkyDriveCloudDataConvert.ItemInfoConvert(sdcii);
-            return cii;
+            return Data.SkyDriveCloudDataConvert.ItemInfoConvert(sdcii);
         }
 
         /// <summary>
@@ -82,8 +80,7 @@ namespace SkyDrive
             {
                 return null;
             }
-            CloudItemInfo cii = Data.SkyDriveCloudDataConvert.ItemInfoConvert(sdcii);
-            return cii;
+            return Data.SkyDriveCloudDataConvert.ItemInfoConvert(sdcii);
         }
 
         /// <summary>
@@ -122,8 +119,7 @@ namespace SkyDrive
             Data.SkyDriveCloudItemInfo[] sdci_arr = sdciCollData.data;
             // The true flag and the false flag in the files variant ask the converter to keep
             // folders or files from the same mixed listing.
-            CloudItemInfo[] cii_arr = Data.SkyDriveCloudDataConvert.ItemInfoArrayConvert(sdci_arr, true);
-            return cii_arr;
+            return Data.SkyDriveCloudDataConvert.ItemInfoArrayConvert(sdci_arr, true);
         }
 
         /// <summary>
@@ -150,8 +146,7 @@ namespace SkyDrive
                 return null;
             }
             Data.SkyDriveCloudItemInfo[] sdci_arr = sdciCollData.data;
-            CloudItemInfo[] cii_arr = Data.SkyDriveCloudDataConvert.ItemInfoArrayConvert(sdci_arr, false);
-            return cii_arr;
+            return Data.SkyDriveCloudDataConvert.ItemInfoArrayConvert(sdci_arr, false);
         }
 
         /// <summary>
@@ -181,8 +176,7 @@ namespace SkyDrive
             }
             Data.SkyDriveCloudItemInfo[] sdci_arr = sdciCollData.data;
             // Without the flag the converter is called for all items, folders and files alike.
-            CloudItemInfo[] cii_arr = Data.SkyDriveCloudDataConvert.ItemInfoArrayConvert(sdci_arr);
-            return cii_arr;
+            return Data.SkyDriveCloudDataConvert.ItemInfoArrayConvert(sdci_arr);
         }
 
         /// <summary>
@@ -226,8 +220,7 @@ namespace SkyDrive
         public static Data.ItemReallyLink GetParseDownloadReallyLink(string resultDataV)
         {
             System.Console.WriteLine("[SkyDrive上传返回测试：]" + resultDataV);
-            Data.ItemReallyLink irl = CloudJSONDeserializer.GetDeserialize<Data.ItemReallyLink>(resultDataV);
-            return irl;
+            return CloudJSONDeserializer.GetDeserialize<Data.ItemReallyLink>(resultDataV);
         }
     }
 }

@@ -67,8 +67,7 @@ namespace SkyDrive
             // An extra metadata request is made for every download just to learn its length.
             String strRetItemInfo = CloudSession.GetCurrentInstance().GetResponseDataSync(cudStreamlength);
             System.Console.WriteLine("[系统消息]读取下载信息：" + strRetItemInfo);
-            SkyDriveCloudItemInfo sdcci = CloudJSONDeserializer.GetDeserialize<SkyDriveCloudItemInfo>(strRetItemInfo);
-            return sdcci;
+            return CloudJSONDeserializer.GetDeserialize<SkyDriveCloudItemInfo>(strRetItemInfo);
         }
         #endregion
     }

@@ -56,8 +56,7 @@ namespace SkyDrive
         public string GetLogoutUrl(CloudSessionDataBase sessionDbV)
         {
             // Placeholder {0} takes the app key and {1} takes the redirect URL, in that order.
-            string logoutUrlT = string.Format(_logoutUrl, sessionDbV.AppKey, _redirectUrl);
-            return logoutUrlT;
+            return string.Format(_logoutUrl, sessionDbV.AppKey, _redirectUrl);
         }
 
         /// <summary>

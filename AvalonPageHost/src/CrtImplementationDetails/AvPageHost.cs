@@ -38,7 +38,7 @@ using System.Security;
         // While this flag is 1, store changes come from undo or redo and not from the user. Code
         // that records new undo entries can test it to avoid recording them again.
         AvPageHost.bUndoOrRedo = 1;
-        switch ((ActionType)((int)nAction))
+        switch ((ActionType)nAction)
     		{
                 case ActionType.DELETE_ANNOT:
                     // Redo repeats the original action, so a deletion removes the annotation again
@@ -67,7 +67,7 @@ using System.Security;
             if (this.ann != null)
             {
             AvPageHost.bUndoOrRedo = 1;
-        	switch ((ActionType)((int)nAction))
+        	switch ((ActionType)nAction)
         		{
                 case ActionType.DELETE_ANNOT:
                     // Undo is the reverse of the action: a deleted annotation is added back, and a

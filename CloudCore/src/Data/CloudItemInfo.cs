@@ -82,7 +82,7 @@ namespace CloudCore.Data
         /// <summary>
         /// Starts at -1 so a new item reads as files not yet loaded.
         /// </summary>
-        int k_FileCount = -1;
-        public int FileCount { get { return k_FileCount; } set { k_FileCount = value; } }
+        int _fileCount = -1;
+        public int FileCount { get { return _fileCount; } set { _fileCount = value; } }
     }
 }

@@ -176,8 +176,7 @@ namespace CloudCore.Impl
             CloudItemInfo cii = _crdpi.GetParseRootItemInfo(jsonStr);
             if (cii != null)
             {
-                string itemIdV = cii.Id;
-                return GetItemDetail(itemIdV);
+                return GetItemDetail(cii.Id);
             }
             return null;
         }
@@ -193,8 +192,7 @@ namespace CloudCore.Impl
             CloudItemInfo cii = _crdpi.GetParseItemInfo(itemIdV, jsonStr);
             if (cii != null)
             {
-                string created_itemIdV = cii.Id;
-                return GetItemDetail(created_itemIdV);
+                return GetItemDetail(cii.Id);
             }
             return null;
         }
@@ -209,8 +207,7 @@ namespace CloudCore.Impl
             CloudItemInfo cii = _crdpi.GetParseItemInfo(jsonStr);
             if (cii != null)
             {
-                string created_itemIdV = cii.Id;
-                return GetItemDetail(created_itemIdV);
+                return GetItemDetail(cii.Id);
             }
             return null;
         }

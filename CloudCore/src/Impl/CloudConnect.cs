@@ -171,7 +171,7 @@ namespace CloudCore.Impl
 				if (sessionDataBase == null)
 					sessionDataBase = new CloudSessionDataBase();
 				if (_cancelIsLogOut)
-					this.Logout(sessionDataBase, (string)null);
+					this.Logout(sessionDataBase, null);
 				// A non-normal error code turns the cancel into an exception, so Cancel is set
 				// only on a clean cancel.
 				if (sessionDataBase.ErrCode != CloudException.CloudErrorCode.CLOUD_NONE)

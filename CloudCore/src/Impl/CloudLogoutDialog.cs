@@ -68,10 +68,10 @@ namespace CloudCore.Impl
       private void SetProgressV(int n)
       {
           int m = n % 8;
-          string o = "";
-          for (int x = 0; x < m; x++)
-              o += ".";
-          logoutText.Text = _logoutStr + o;
+          string dots = "";
+          for (int i = 0; i < m; i++)
+              dots += ".";
+          logoutText.Text = _logoutStr + dots;
       }
 
       private void startProcessTimer_Tick(object sender, EventArgs e)

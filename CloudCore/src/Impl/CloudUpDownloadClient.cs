@@ -203,8 +203,7 @@ namespace CloudCore.Impl
             // A new id is made on every call, so repeated uploads of the same item never collide
             // in _taskList.
             string taskId = GetOnlyOneTaskId(itemIdV);
-            string result = UploadFileSync(taskId, itemIdV, localFilePathV, cudiV, isToRootV);
-            return result;
+            return UploadFileSync(taskId, itemIdV, localFilePathV, cudiV, isToRootV);
          }
 
          /// <summary>
@@ -391,8 +390,7 @@ namespace CloudCore.Impl
          public string UpdataFileContentSync(string itemIdV, string localFilePathV, CloudUpDownloadStatusInterface cudiV)
          {
             string taskId = GetOnlyOneTaskId(itemIdV);
-            string result = UpdataFileContentSync(taskId, itemIdV, localFilePathV, cudiV);
-            return result;
+            return UpdataFileContentSync(taskId, itemIdV, localFilePathV, cudiV);
          }
 
          /// <summary>
@@ -697,8 +695,7 @@ namespace CloudCore.Impl
 
          protected virtual string GetFileName(string localFilePathV)
          {
-            string fileName = Path.GetFileName(localFilePathV);
-            return fileName;
+            return Path.GetFileName(localFilePathV);
          }
 
          /// <summary>
@@ -792,7 +789,7 @@ namespace CloudCore.Impl
             }
             catch (Exception e)
             {
-               Console.WriteLine(e.Message+"");
+               Console.WriteLine(e.Message);
                stream = null;
             }
             return stream;

@@ -80,7 +80,7 @@ namespace GoogleDrive.Data
                 result.Size = (string.IsNullOrEmpty(gdciiV.fileSize) ? 0 : long.Parse(gdciiV.fileSize));
                 result.IsFolder = isFolder;
                 result.Link = gdciiV.selfLink;
-                result.EditType = 15;
+                result.EditType = CloudItemInfo.IS_CAN_MOVE | CloudItemInfo.IS_CAN_UPDATE | CloudItemInfo.IS_CAN_DELETE | CloudItemInfo.IS_CAN_UPLOAD;
             }
 
             return result;
